@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
 namespace GalsaNex
@@ -16,6 +17,16 @@ namespace GalsaNex
         public StringInfoLine()
         {
             this.InitializeComponent();
+        }
+
+        /// <summary>
+        /// 読み込まれた際に現在のDPIでHeadImageを表示する
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            this.UpdateHeadImage(VisualTreeHelper.GetDpi(this).PixelsPerInchX);
         }
 
         /// <summary>
