@@ -72,8 +72,8 @@ namespace GalsaNex
             mKind = GalsaNexDll.PH_GetRecordHistoryKind(mHandle);
 
             // 近傍文字列
-            string hPrevNeighbor = GalsaNexDll.PH_GetRecordNeighbor(mHandle, -1);
-            string hNextNeighbor = GalsaNexDll.PH_GetRecordNeighbor(mHandle, +1);
+            string hPrevNeighbor = GalsaNexDll.PH_GetRecordNeighbor(mHandle, +1);
+            string hNextNeighbor = GalsaNexDll.PH_GetRecordNeighbor(mHandle, -1);
 
             // 校正対象語句
             mBeforeStringInfo.IconType = TextData.kIcon.Before;
