@@ -391,8 +391,7 @@ EXPORT int PH_GetRecordCollectionsSize(void *aCollections)
 
 EXPORT LPWSTR PH_GetRecordCollection(void *aCollections, int aIndex)
 {
-    RECORD *hRecord = aCollections;
-    return hand_out(aIndex >= 0 && aIndex < hRecord->count ? hRecord->suggestions[aIndex] : NULL);
+    return hand_out(((RECORD *)aCollections)->suggestions[aIndex]);
 }
 
 EXPORT LPWSTR PH_GetRecordApplicationInfo(void *aRecord)
