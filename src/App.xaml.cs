@@ -129,12 +129,13 @@ namespace GalsaNex
                 hMainWindow.Width = hMainWindowRect.Width;
                 hMainWindow.Height = hMainWindowRect.Height;
 
-                // Startup errors derived from SystemException end here silently, leaving no window
-                // shown.
+                // A startup error derived from SystemException ends the application with exit code 1,
+                // so that it does not run on without a window, holding the mutex.
                 hMainWindow.Show();
             }
             catch (SystemException)
             {
+                Shutdown(1);
             }
         }
     }

@@ -147,13 +147,13 @@ namespace GalsaNex
 
             if (type != 0 && mMouseAction.ContainsKey(type))
             {
-                // OverrideCursor applies to the whole application. It is reset to Arrow whenever
-                // the pointer is away from the edges.
+                // OverrideCursor applies to the whole application. It is cleared whenever the
+                // pointer is away from the edges, so that each control shows its own cursor.
                 Mouse.OverrideCursor = mMouseAction[type].CursorType;
             }
             else
             {
-                Mouse.OverrideCursor = Cursors.Arrow;
+                Mouse.OverrideCursor = null;
             }
         }
 
