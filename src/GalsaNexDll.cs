@@ -119,11 +119,11 @@ namespace GalsaNex {
         /// 記録されたレコードからIndexで示す種類の近傍文字列を取得する
         /// </summary>
         /// <param name="aHandle"></param>
-        /// <param name="aPosision">近傍文字列の位置、Before文字列なら1以上、After文字列なら0以下</param>
+        /// <param name="aPosition">近傍文字列の位置、Before文字列なら1以上、After文字列なら0以下</param>
         /// <returns></returns>
         [DllImport(GALSANEX_DLL)]
         [return: MarshalAs(UnmanagedType.LPWStr)]
-        public static extern string PH_GetRecordNeighbor(IntPtr aHandle, int aPosision);
+        public static extern string PH_GetRecordNeighbor(IntPtr aHandle, int aPosition);
 
         /// <summary>
         /// 記録されたレコードから置換語句文字列のハンドルを取得する

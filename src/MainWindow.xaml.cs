@@ -32,7 +32,7 @@ namespace GalsaNex
 
         private readonly int GWL_STYLE = -16;
         private readonly int WS_SYSMENU = 0x080000;
-        private readonly int WS_MAXIZXEBOX = 0x010000;
+        private readonly int WS_MAXIMIZEBOX = 0x010000;
 
         #endregion
 
@@ -81,7 +81,7 @@ namespace GalsaNex
             // 閉じるボタンとサイズ変更を削除する
             int style = GetWindowLong(helper.Handle, GWL_STYLE);
             style &= ~WS_SYSMENU;
-            style &= ~WS_MAXIZXEBOX;
+            style &= ~WS_MAXIMIZEBOX;
             SetWindowLong(helper.Handle, GWL_STYLE, style);
         }
 
