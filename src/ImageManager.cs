@@ -25,35 +25,35 @@ namespace GalsaNex
         /// <summary>
         /// 指定したタイプの画像について、指定したDPIに応じた画像のパスを返す
         /// </summary>
-        /// <param name="ImageType">画像の名称</param>
-        /// <param name="xDpi">DPI</param>
-        public static Uri GetPreferredImage(string ImageType, double xDpi)
+        /// <param name="aImageType">画像の名称</param>
+        /// <param name="aDpi">DPI</param>
+        public static Uri GetPreferredImage(string aImageType, double aDpi)
         {
             // An unknown image name returns null rather than throwing, so callers must not pass
             // the result straight to a constructor that rejects null.
-            if (!mDpiImages.ContainsKey(ImageType))
+            if (!mDpiImages.ContainsKey(aImageType))
                 return null;
 
-            string Image;
+            string hImage;
             // Thresholds are checked from the highest down so each DPI picks the largest matching
             // image: 192 and above takes the 200% file, 144 to 191 takes 150%, and anything lower,
             // including 120, takes 100%.
-            if (192 <= xDpi)
+            if (192 <= aDpi)
             {
-                Image = mDpiImages[ImageType].Dpi192;
+                hImage = mDpiImages[aImageType].Dpi192;
             }
-            else if (144 <= xDpi)
+            else if (144 <= aDpi)
             {
-                Image = mDpiImages[ImageType].Dpi144;
+                hImage = mDpiImages[aImageType].Dpi144;
             }
             else
             {
-                Image = mDpiImages[ImageType].Dpi96;
+                hImage = mDpiImages[aImageType].Dpi96;
             }
 
             // The stored paths are already absolute pack URIs, so this URI constructor parses them
             // without a base address.
-            return new Uri(Image);
+            return new Uri(hImage);
         }
 
         /// <summary>
