@@ -203,33 +203,33 @@ namespace GalsaNex
         private void BindContextMenu(ListBoxItem xListItem)
         {
             Record record = (Record)xListItem.DataContext;
-            var cm = new ContextMenu();
-            MenuItem m;
+            var contextMenu = new ContextMenu();
+            MenuItem menuItem;
             string text;
 
             // 変更前
-            m = new MenuItem();
+            menuItem = new MenuItem();
             text = record.BeforeStringInfo.ToString();
-            m.Header = "「" + text + "」をコピー";
-            m.Click += new RoutedEventHandler(SitekiListMenuItem_Click);
+            menuItem.Header = "「" + text + "」をコピー";
+            menuItem.Click += SitekiListMenuItem_Click;
             // Tag holds the plain text to copy. Header adds the brackets only for display.
-            m.Tag = text;
-            cm.Items.Add(m);
+            menuItem.Tag = text;
+            contextMenu.Items.Add(menuItem);
 
             // 変更後
             foreach (TextData data in record.AfterStringInfoCollection)
             {
-                m = new MenuItem();
+                menuItem = new MenuItem();
                 text = data.ToString();
-                m.Header = "「" + text + "」をコピー";
-                m.Click += new RoutedEventHandler(SitekiListMenuItem_Click);
-                m.Tag = text;
-                cm.Items.Add(m);
+                menuItem.Header = "「" + text + "」をコピー";
+                menuItem.Click += SitekiListMenuItem_Click;
+                menuItem.Tag = text;
+                contextMenu.Items.Add(menuItem);
             }
 
             // The menu is rebuilt on every right-click, so it always shows the record as it stands
             // after the latest Update.
-            xListItem.ContextMenu = cm;
+            xListItem.ContextMenu = contextMenu;
         }
 
         private void SitekiListMenuItem_Click(object sender, EventArgs e)
