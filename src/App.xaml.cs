@@ -31,11 +31,11 @@ namespace GalsaNex
             // The width is first limited to the clip width, which guarantees that shifting left
             // keeps the whole window inside.
             aTargetRect.Width = Math.Min(aTargetRect.Width, aClipRect.Width);
-            if ((aTargetRect.Right) > (aClipRect.Right))
+            if (aTargetRect.Right > aClipRect.Right)
             {
                 // For example, a target at X 1800 and width 300 in a 1920-wide area moves left by
                 // 180 to X 1620.
-                aTargetRect.X -= (aTargetRect.Right) - (aClipRect.Right);
+                aTargetRect.X -= aTargetRect.Right - aClipRect.Right;
             }
 
             // If the window had been shifted past the left edge, it is pulled back so the left
@@ -46,9 +46,9 @@ namespace GalsaNex
             }
 
             aTargetRect.Height = Math.Min(aTargetRect.Height, aClipRect.Height);
-            if ((aTargetRect.Bottom) > (aClipRect.Bottom))
+            if (aTargetRect.Bottom > aClipRect.Bottom)
             {
-                aTargetRect.Y -= (aTargetRect.Bottom) - (aClipRect.Bottom);
+                aTargetRect.Y -= aTargetRect.Bottom - aClipRect.Bottom;
             }
 
             if (aTargetRect.Y < aClipRect.Y)
@@ -87,8 +87,8 @@ namespace GalsaNex
                 MainWindow hMainWindow = new MainWindow();
 
                 // 初期座標はウィンドウサイズの 2/3, 1/3 の位置
-                int hXPos = (int)((double)SystemParameters.WorkArea.Width * 2d / 3d);
-                int hYPos = (int)((double)SystemParameters.WorkArea.Height * 1d / 3d);
+                int hXPos = (int)(SystemParameters.WorkArea.Width * 2d / 3d);
+                int hYPos = (int)(SystemParameters.WorkArea.Height / 3d);
 
                 // ウィンドウ幅は XAML で定義してある値を採用する
                 int hWidth = (int)hMainWindow.Width;

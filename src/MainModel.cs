@@ -135,12 +135,12 @@ namespace GalsaNex
             {
                 // Above 50 the count is shown as "50+"; for example, 73 new records display as
                 // "50+".
-                if (MAX_RECORD_COUNT_ON_TAB < mNewRecords.Count())
+                if (MAX_RECORD_COUNT_ON_TAB < mNewRecords.Count)
                 {
-                    return "" + MAX_RECORD_COUNT_ON_TAB + "+";
+                    return MAX_RECORD_COUNT_ON_TAB + "+";
                 }
 
-                return "" + mNewRecords.Count();
+                return mNewRecords.Count.ToString();
             }
         }
 

@@ -142,8 +142,7 @@ namespace GalsaNex
         /// </summary>
         private void Window_MouseMover(object sender, MouseEventArgs e)
         {
-            Point p = e.GetPosition(this);
-            int type = GetMousePointBorderType(p);
+            int type = GetMousePointBorderType(e.GetPosition(this));
 
             if (type != 0 && mMouseAction.ContainsKey(type))
             {
@@ -161,11 +160,11 @@ namespace GalsaNex
         {
             int type = 0;
             // 枠の中にあるか？
-            if (0 <= aPoint.X && aPoint.X <= 0 + RESIZABLE_BORDER_THICK)
+            if (0 <= aPoint.X && aPoint.X <= RESIZABLE_BORDER_THICK)
             {
                 type |= RESIZABLE_LEFT;
             }
-            if (0 <= aPoint.Y && aPoint.Y <= 0 + RESIZABLE_BORDER_THICK)
+            if (0 <= aPoint.Y && aPoint.Y <= RESIZABLE_BORDER_THICK)
             {
                 type |= RESIZABLE_TOP;
             }
@@ -305,12 +304,8 @@ namespace GalsaNex
             mMainModel.ClearConfirmationFlag();
 
             // Casting truncates, e.g. Left 120.7 is saved as 120.
-            int x = (int)Left;
-            int y = (int)Top;
-            int width = (int)Width;
-            int height = (int)Height;
-            GalsaNexDll.PH_SetProofWindowPosition(x, y);
-            GalsaNexDll.PH_SetProofWindowSize(width, height);
+            GalsaNexDll.PH_SetProofWindowPosition((int)Left, (int)Top);
+            GalsaNexDll.PH_SetProofWindowSize((int)Width, (int)Height);
 
             // IXTABEXSharePHlAttributesにウィンドウハンドルを削除
             GalsaNexDll.PH_RemoveProofWindowHandle();

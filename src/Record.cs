@@ -122,7 +122,7 @@ namespace GalsaNex
                 {
                     // The Icon wrapper is disposed after its handle has been converted into a WPF
                     // BitmapSource.
-                    using (Icon hIcon = System.Drawing.Icon.ExtractAssociatedIcon(mAppPath))
+                    using (Icon hIcon = Icon.ExtractAssociatedIcon(mAppPath))
                     {
                         mAppImage = Imaging.CreateBitmapSourceFromHIcon(
                             hIcon.Handle,

@@ -1,4 +1,3 @@
-using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -47,12 +46,10 @@ namespace GalsaNex
         /// <param name="aDpi">DPI</param>
         private void UpdateHeadImage(double aDpi)
         {
-            Object hDataContext = this.DataContext;
             // The data context may hold something other than TextData or nothing at all; in that
             // case the image is left unchanged.
-            if(hDataContext is TextData)
+            if(this.DataContext is TextData hTextData)
             {
-                TextData hTextData = (TextData)hDataContext;
                 // Rows with icon type None get no head image, so only the first suggestion row
                 // shows the After marker.
                 if(hTextData.IconType == TextData.kIcon.Before)
