@@ -141,9 +141,7 @@ namespace GalsaNex
             long hLongTime = GalsaNexDll.PH_GetRecordTime(mHandle);
             // The record time is counted in seconds from 1970-01-01 UTC; for example 86400 becomes
             // 1970/01/02 00:00 UTC before being converted to local time.
-            DateTime hDateTimeStart = new DateTime(1970, 1, 1);
-            // The starting DateTime has an unspecified kind, which ToLocalTime treats as UTC.
-            this.mDateString = hDateTimeStart.AddSeconds(hLongTime).ToLocalTime().ToString("yyyy/MM/dd HH:mm");
+            this.mDateString = DateTime.UnixEpoch.AddSeconds(hLongTime).ToLocalTime().ToString("yyyy/MM/dd HH:mm");
         }
 
         /// <summary>
