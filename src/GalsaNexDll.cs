@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace GalsaNex {
     /// <summary>
-    /// GALSANEX.DLL のエクスポート関数のデリゲート
+    /// GALSANEX.DLL のエクスポート関数の宣言
     /// </summary>
     internal class GalsaNexDll
     {
@@ -99,7 +99,7 @@ namespace GalsaNex {
         public static extern string PH_GetRecordComment(IntPtr aHandle);
 
         /// <summary>
-        /// 記録されたレコードから校正履歴の種類を無事されるenum型の整数値を取得する
+        /// 記録されたレコードから校正履歴の種類を示すenum型の整数値を取得する
         /// </summary>
         /// <param name="aHandle"></param>
         /// <returns></returns>

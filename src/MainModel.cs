@@ -20,7 +20,7 @@ namespace GalsaNex
         private const int MAX_RECORD_COUNT_ON_TAB = 50;
 
         /// <summary>
-        /// 校正履歴の情報未学習の校正履歴の情報を保持するコレクション
+        /// 未学習の校正履歴の情報を保持するコレクション
         /// </summary>
         private ObservableCollection<Record> mNewRecords = new ObservableCollection<Record>();
 

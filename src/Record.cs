@@ -204,7 +204,7 @@ namespace GalsaNex
         }
 
         /// <summary>
-        /// 校正対象を入力したプロセスを呼び出したアプリケーションの実行ファイルに埋め込れたアイコン画像
+        /// 校正対象を入力したプロセスを呼び出したアプリケーションの実行ファイルに埋め込まれたアイコン画像
         /// </summary>
         public BitmapSource AppImage
         {
